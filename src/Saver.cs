@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -20,8 +23,8 @@ public static class Saver
         {
             using (FileStream fs = File.OpenRead(path))
             {
-                // Deserialization accepts only the requested type plus string and string[], and
-                // throws on any other type in the file.
+                // Deserialization accepts only the requested type and the types that it is built
+                // from, and throws on any other type in the file.
                 bFormater.Binder = new RestrictedBinder(typeof(T));
                 return (T)bFormater.Deserialize(fs);
             }
@@ -39,21 +42,40 @@ public static class Saver
 
     private sealed class RestrictedBinder : SerializationBinder
     {
-        private readonly Type allowed;
+        private readonly Dictionary<string, Type> allowed = new Dictionary<string, Type>();
 
         public RestrictedBinder(Type allowed)
         {
-            this.allowed = allowed;
+            Allow(allowed);
+        }
+
+        // Allows the type and, in turn, the types that it is built from: its serialized fields,
+        // their generic arguments and array elements.
+        private void Allow(Type type)
+        {
+            if (!allowed.TryAdd(Plain(type.FullName), type))
+                return;
+            if (type.IsArray)
+                Allow(type.GetElementType());
+            foreach (Type argument in type.GetGenericArguments())
+                Allow(argument);
+            for (Type t = type; t != null; t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsNotSerialized)
+                        Allow(field.FieldType);
+        }
+
+        // The assembly names inside a generic type's name differ between the file and this
+        // runtime, so they are left out of the comparison.
+        private static string Plain(string typeName)
+        {
+            return Regex.Replace(typeName, @",[^\[\]]*", "");
         }
 
         public override Type BindToType(string assemblyName, string typeName)
         {
-            if (typeName == allowed.FullName)
-                return allowed;
-            if (typeName == typeof(string).FullName)
-                return typeof(string);
-            if (typeName == typeof(string[]).FullName)
-                return typeof(string[]);
+            if (allowed.TryGetValue(Plain(typeName), out Type type))
+                return type;
             throw new SerializationException("Unexpected type in save file: " + typeName);
         }
     }

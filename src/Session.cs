@@ -72,8 +72,8 @@ public class Session : Singleton<Session>
         Lives = maxLives;
         startGameTime = Time.time;
 
-        // Subscribed to a lives bonus, but this handler lowers Lives.
-        Singleton<BonucesDropper>.Instance.EventOnAddLives += () => Lives--;
+        // A collected life pickup gives one life back.
+        Singleton<BonucesDropper>.Instance.EventOnAddLives += () => Lives++;
         Singleton<BirdsController>.Instance.EventOnBirdEscaped += OnBirdEscaped;
         // The game ends only once the fade-in finishes, not at the moment lives run out.
         Singleton<Fader>.Instance.EventOnFadeInDone += OnEndGame;

@@ -42,10 +42,10 @@ public class UI_Input : Singleton<UI_Input>, IBeginDragHandler, IDragHandler
     {
         if (bullets == 0)
         {
-            // canReload is cleared before OnStartReload runs, so that call's guard fails and the
-            // buttons stay as they were.
-            canReload = false;
+            // OnStartReload runs before canReload is cleared, so its guard passes and the reload
+            // state shows; later reload callbacks then leave it alone.
             OnStartReload();
+            canReload = false;
         }
         else if (bullets > 0 && !canReload)
         {
