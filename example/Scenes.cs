@@ -21,7 +21,12 @@ public static class Scenes
     static GameObject Obj(string name, Transform parent = null, bool ui = false)
     {
         var g = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent);
+        if (parent != null)
+        {
+            g.transform.SetParent(parent);
+            g.transform.localPosition = Vector3.zero;
+            g.transform.localRotation = Quaternion.identity;
+        }
         return g;
     }
 

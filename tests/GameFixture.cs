@@ -32,10 +32,10 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Quits and starts the game again on the same save folder.</summary>
-    protected void Restart()
+    protected void Restart(int seed = 7)
     {
         Host.Shutdown();
-        Start();
+        Start(seed);
     }
 
     public void Dispose()
