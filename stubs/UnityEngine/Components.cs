@@ -20,6 +20,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
+        internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; }
         internal static void Advance()
         {
             frameCount++;

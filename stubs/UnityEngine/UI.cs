@@ -45,7 +45,7 @@ namespace UnityEngine
             Engine.destroyQueue.Clear();
             Engine.coroutines.Clear();
             Application.quitRequested = false;
-            Time.timeScale = 1;
+            Time.Reset();
         }
 
         public static void KeyUp(KeyCode key) { Input.keysUp.Add(key); Step(); }
