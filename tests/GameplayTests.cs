@@ -150,6 +150,22 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void J13_AnEmptyReserveAnnouncedOutsideAReloadShowsTheReloadState()
+    {
+        StartRound();
+        WeaponItem weapon = Session.Instance.Player.Weapon;
+        var announce = (Action<int>)Field(weapon, "EventOnTotallBulletsChanged");
+        announce(0);
+        Assert.False(Interactable("Reload"));
+        Assert.False(Interactable("Shot"));
+        Play("tap Reload", "wait 1.6");
+        Assert.False(Interactable("Reload"));
+        announce(5);
+        Assert.True(Interactable("Reload"));
+        Assert.True(Interactable("Shot"));
+    }
+
+    [Fact]
     public void J14_AimToggleZoomsAndSwitchesFireAnimation()
     {
         StartRound();
