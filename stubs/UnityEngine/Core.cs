@@ -33,7 +33,7 @@ namespace UnityEngine
                     Engine.RemapFields(comp, map);
             copy.transform.localPosition = source.transform.position;
             copy.transform.localRotation = source.transform.rotation;
-            Engine.Wake(copy);
+            Engine.Refresh(copy);
             return (T)map[original];
         }
 
@@ -237,7 +237,6 @@ namespace UnityEngine
                     else if (!active && b.enabledState) { b.enabledState = false; Call(b, "OnDisable"); }
                 }
         }
-        internal static void Wake(GameObject g) => Refresh(g);
 
         internal static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
