@@ -271,16 +271,14 @@ public static class Scenes
 
         GameObject colorsObject = Rect("ColorsTab", shopObject.transform, -700, 0, 400, 600).gameObject;
         ColorsTab colorsTab = null;
-        object[] colorTabs = Enumerable.Range(0, 4).Select(i =>
+        ColorTab[] colorTabArray = Enumerable.Range(0, 4).Select(i =>
         {
             object tab = new ColorTab();
             Toggle t = MakeToggle("Color" + (i + 1), colorsObject.transform, _ => colorsTab.ToggleListener(i), 0, 250 - i * 90);
             Host.Set(tab, "toggle", t);
             Host.Set(tab, "colorImage", Rect("Swatch" + (i + 1), t.transform, 60, 0, 40, 40).gameObject.AddComponent<Image>());
-            return tab;
+            return (ColorTab)tab;
         }).ToArray();
-        var colorTabArray = new ColorTab[4];
-        for (int i = 0; i < 4; i++) colorTabArray[i] = (ColorTab)colorTabs[i];
 
         GameObject pickerObject = Rect("ColorPicker", colorsObject.transform, 0, -150, 400, 300).gameObject;
         pickerObject.SetActive(false);

@@ -126,7 +126,7 @@ namespace UnityEngine
     /// <summary>Local pose under a parent; world pose composed through the parents (scale aside).</summary>
     public class Transform : Component
     {
-        private Transform _parent;
+        internal Transform _parent;
         internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
@@ -240,10 +240,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            bool wasLoading = loading;
-            loading = true;
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-            loading = wasLoading;
             copy.activeSelf = source.activeSelf;
             map[source] = copy;
             Transform ct = copy.transform, st = source.transform;
@@ -251,8 +248,8 @@ namespace UnityEngine
             CopyFields(st, ct);
             ct.gameObject = copy;
             ct.children = new List<Transform>();
-            if (parent != null) { parent.children.Add(ct); SetParentField(ct, parent); }
-            else SetParentField(ct, null);
+            ct._parent = parent;
+            parent?.children.Add(ct);
             foreach (Component c in source.components)
             {
                 if (c is Transform) continue;
@@ -266,10 +263,7 @@ namespace UnityEngine
             foreach (Transform child in st.children) CloneTree(child.gameObject, ct, map);
             return copy;
         }
-        private static void SetParentField(Transform t, Transform p) =>
-            typeof(Transform).GetField("_parent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, p);
-
-        private static IEnumerable<FieldInfo> Fields(Type type)
+        internal static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

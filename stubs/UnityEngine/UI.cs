@@ -69,9 +69,7 @@ namespace UnityEngine
         /// <summary>Sets a serialized field as the loader or the Inspector does; an Inspector edit also runs OnValidate.</summary>
         public static void Set(object target, string field, object value, bool inspectorEdit = false)
         {
-            FieldInfo f = null;
-            for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            FieldInfo f = Engine.Fields(target.GetType()).FirstOrDefault(x => x.Name == field);
             if (f == null) throw new ArgumentException("no field " + field + " in " + target.GetType().Name);
             if (value is string text && f.FieldType != typeof(string))
             {
