@@ -231,7 +231,7 @@ public static class Scenes
         Add<DynamicColorsManager>(Obj("ColorsManager"), ("menuColor", new Color(0.2f, 0.5f, 0.9f)),
             ("fontColor", new Color(1, 0.9f, 0.3f)));
         Add<DynamicMenuColor>(Rect("Background", canvas, 0, 0, 1920, 1080).gameObject.AddComponent<Image>().gameObject, ("value", 0.8f));
-        Add<DynamicFontColor>(Label("Title", canvas, "Grandpa's Birds", 0, 450).gameObject, ("value", 0.5f));
+        Add<DynamicFontColor>(Label("Title", canvas, "Menu", 0, 450).gameObject, ("value", 0.5f));
 
         GameObject shopObject = Rect("ShopView", canvas, 0, 0, 1920, 1080).gameObject;
         var menu = Add<Menu>(Obj("Menu", canvas, true), ("shopView", shopObject));

@@ -181,6 +181,8 @@ public class MenuTests : GameTest
     public void J9_ButtonsAndTogglesPlayTheirSounds()
     {
         Start();
+        Play("key Escape", "tap No");
+        Assert.EndsWith("[sound] button press\n", Output.Replace("\r", ""));
         Play("tap Shop");
         Assert.EndsWith("[sound] button press\n", Output.Replace("\r", ""));
         Play("tap Hats");

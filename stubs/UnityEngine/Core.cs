@@ -203,7 +203,7 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static string pendingScene, activeScene;
-        internal static bool loading;
+        internal static bool loading, fresh;
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static bool Call(object target, string method, params object[] args)
@@ -301,11 +301,18 @@ namespace UnityEngine
         internal static IEnumerable<Behaviour> Behaviours() =>
             objects.ToArray().SelectMany(g => g.components.OfType<Behaviour>()).ToArray();
 
+        /// <summary>Runs Start for each behaviour that became active since the last frame.</summary>
+        internal static void Starts()
+        {
+            foreach (Behaviour b in Behaviours())
+                if (b.enabledState && !b.started && !b.destroyed) { b.started = true; Call(b, "Start"); }
+        }
+
         internal static void Frame()
         {
             Time.Advance();
-            foreach (Behaviour b in Behaviours())
-                if (b.enabledState && !b.started && !b.destroyed) { b.started = true; Call(b, "Start"); }
+            fresh = false;
+            Starts();
             foreach (Behaviour b in Behaviours().Where(b => b.enabledState && b.started).ToArray())
                 if (b.enabledState && !b.destroyed) Call(b, "Update");
             foreach (var c in coroutines.ToArray())
@@ -354,6 +361,7 @@ namespace UnityEngine
         {
             Console.WriteLine("[scene] " + scene);
             activeScene = scene;
+            fresh = true;
             var before = new HashSet<GameObject>(objects);
             loading = true;
             try { scenes[scene](); }

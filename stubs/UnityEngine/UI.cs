@@ -24,7 +24,7 @@ namespace UnityEngine
     public static class Host
     {
         public static void RegisterScene(string name, Action build) { Engine.scenes[name] = build; }
-        public static void LoadScene(string name) { Engine.Load(name); Engine.EndOfFrame(); }
+        public static void LoadScene(string name) { Engine.Load(name); Engine.EndOfFrame(); Step(0); }
         public static string ActiveScene => Engine.activeScene;
         public static bool QuitRequested => Application.quitRequested;
 
@@ -35,7 +35,8 @@ namespace UnityEngine
             return g;
         }
 
-        public static void Step(int frames = 1) { for (int i = 0; i < frames && !Application.quitRequested; i++) Engine.Frame(); }
+        /// <summary>Runs frames; a scene loaded on the way also gets its first frame, as before Unity reads input.</summary>
+        public static void Step(int frames = 1) { for (int i = 0; (i < frames || Engine.fresh) && !Application.quitRequested; i++) Engine.Frame(); }
         public static void Wait(float seconds) => Step((int)Math.Round(seconds / Time.frame));
 
         /// <summary>Ends the run: every object is destroyed, so OnDisable runs as on quitting.</summary>
@@ -55,6 +56,7 @@ namespace UnityEngine
 
         private static void Send<T>(GameObject g, Action<T> call)
         {
+            Engine.Starts();
             foreach (T handler in g.components.OfType<Behaviour>().Where(b => b.enabledState).OfType<T>().ToArray()) call(handler);
         }
         public static void Click(GameObject g) => Send<IPointerClickHandler>(g, h => h.OnPointerClick(new PointerEventData()));
