@@ -124,7 +124,7 @@ public class BonucesDropper : Singleton<BonucesDropper>
         float sSpeed = fallSpeed * 0.1f;
         float axSpeed = angularSpeed * 0.1f;
         bonuce.Spawn(new Vector3(UnityEngine.Random.Range(worldXBorders.x, worldXBorders.y), transform.position.y, transform.position.z), 
-                    new Vector3(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1)), 
+                    new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f)), 
                     UnityEngine.Random.Range(fallSpeed - sSpeed, fallSpeed + sSpeed), 
                     UnityEngine.Random.Range(angularSpeed - axSpeed, angularSpeed + axSpeed));
     }

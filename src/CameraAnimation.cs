@@ -46,8 +46,8 @@ public class CameraAnimation : MonoBehaviour
         // Interpolates over 1/cameraScaleSpeed seconds; e.g. speed 1 takes one second.
         if (cameraSizePercent <= 1)
         {
-            cam.orthographicSize = Mathf.Lerp(lastCameraSize, desiredCameraSize, cameraSizePercent);
             cameraSizePercent += Time.deltaTime * cameraScaleSpeed;
+            cam.orthographicSize = Mathf.Lerp(lastCameraSize, desiredCameraSize, cameraSizePercent);
         }
     }
 

@@ -23,7 +23,7 @@ public class ColorPicker : MonoBehaviour
 
         picker.EventOnPositionChanged += OnMovePicker;
         valueSlider.EventOnPositionChanged += OnMoveSlider;
-        OnMoveSlider(new Vector2(0, value));
+        OnMoveSlider(new Vector2(0, value * 2 - 1));
     }
     private void OnMovePicker(Vector2 pickerPosition)
     {

@@ -44,12 +44,14 @@ public abstract class DynamicColor : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps hue and saturation and replaces brightness, e.g. V 0.2 with value 0.5 gives V 0.5.
+    /// Keeps hue, saturation and alpha and replaces brightness, e.g. V 0.2 with value 0.5 gives V 0.5.
     /// </summary>
     public static Color SetRGB_Value(Color color, float value)
     {
         float H, S, V;
         Color.RGBToHSV(color, out H, out S, out V);
-        return Color.HSVToRGB(H, S, value);
+        Color result = Color.HSVToRGB(H, S, value);
+        result.a = color.a;
+        return result;
     }
 }

@@ -47,11 +47,13 @@ public class Fader : Singleton<Fader>
 
     public void FadeIn()
     {
+        gameObject.SetActive(true);
         Animator.SetTrigger("FadeIn");
     }
 
     public void FadeOut()
     {
+        gameObject.SetActive(true);
         Animator.SetTrigger("FadeOut");
     }
 

@@ -231,8 +231,8 @@ public class ItemColors
 
         for (int i = 0; i < defaultColorIndexes.Count; i++)
         {
-            // Groups with fewer than 16 vertices merge into the first group of the same mesh, and
-            // their current colour entry goes with them.
+            // Groups with fewer than 16 vertices merge into the first other group of the same mesh,
+            // and their current colour entry goes with them.
             if (defaultColorIndexes[i].Value.indexes.Count < 16)
             {
                 PastIndexes(defaultColorIndexes[i].Value.indexes, defaultColorIndexes[i].Key);
@@ -248,9 +248,8 @@ public class ItemColors
     {
         for (int i = 0; i < defaultColorIndexes.Count; i++)
         {
-            // The first group of that mesh may be the small group itself, in which case its
-            // indexes are doubled before it is removed.
-            if (defaultColorIndexes[i].Key == mesh)
+            // The small group itself is skipped, so its indexes go to another group of that mesh.
+            if (defaultColorIndexes[i].Key == mesh && defaultColorIndexes[i].Value.indexes != indexes)
             {
                 defaultColorIndexes[i].Value.indexes.AddRange(indexes);
                 return;

@@ -120,7 +120,7 @@ public class Player : MonoBehaviour
         animator.SetFloat("xAngle", Mathf.InverseLerp(verticalRotationRange.x, verticalRotationRange.y, animatorXAngle));
 
         Vector3 ea = transform.eulerAngles;
-        transform.eulerAngles = new Vector3(ea.x, Mathf.Clamp(delta.x + ea.y, startYAngle - horizontalRotaionRange.x, startYAngle + horizontalRotaionRange.y), ea.z);
+        transform.eulerAngles = new Vector3(ea.x, Mathf.Clamp(delta.x + startYAngle + Mathf.DeltaAngle(startYAngle, ea.y), startYAngle - horizontalRotaionRange.x, startYAngle + horizontalRotaionRange.y), ea.z);
     }
     private void OnAim(bool aim)
     {

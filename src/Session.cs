@@ -94,10 +94,10 @@ public class Session : Singleton<Session>
     }
     private void OnBirdEscaped()
     {
-        // The game-over check fires at fewer than 1, so with 5 lives the fifth escape ends the
-        // game.
+        // The game-over check fires when lives reach 0, so with 5 lives the fifth escape ends the
+        // game and later escapes do not start it again.
         Lives--;
-        if (Lives < 1)
+        if (Lives == 0)
             StartGameOver();
     }
     private void StartGameOver()

@@ -58,6 +58,13 @@ public abstract class GameTest : IDisposable
         return Output.Substring(from);
     }
 
+    /// <summary>Registers the example's own scene with a change made after it is built and before it starts.</summary>
+    protected static void Vary(string scene, Action change)
+    {
+        var build = typeof(Scenes).GetMethod("Build" + scene, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        Host.RegisterScene(scene, () => { build.Invoke(null, null); change(); });
+    }
+
     protected void StartRound()
     {
         Start();

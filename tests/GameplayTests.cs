@@ -70,6 +70,19 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void J11_YawNearZeroTurnsAcrossZeroWithoutJumping()
+    {
+        Start();
+        Vary("Gameplay", () => Find("Character").transform.eulerAngles = new Vector3(0, 10, 0));
+        Play("tap Play", "wait 2");
+        Transform player = Find("Character").transform;
+        Play("drag DragPanel 900 500 600 500");
+        Assert.Equal(349f, player.eulerAngles.y, 1);
+        Play("drag DragPanel 900 500 600 500");
+        Assert.Equal(340f, player.eulerAngles.y, 1);
+    }
+
+    [Fact]
     public void J12_ShootingFiresAtTheFireRateWithEffectsAndSpread()
     {
         StartRound();

@@ -32,6 +32,18 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void J2_PlayFadesInWhenTheSceneOpenedWithoutAFade()
+    {
+        Start();
+        Vary("Menu", () => Host.Set(Find("Fader").GetComponent<Fader>(), "fadeOutOnStartScene", false));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Play("wait 0.1");
+        Assert.False(Shown("Fader"));
+        Play("tap Play", "wait 2");
+        Assert.Equal("Gameplay", Host.ActiveScene);
+    }
+
+    [Fact]
     public void J3_ExitDialogOpensClosesAndQuits()
     {
         Start();
@@ -150,6 +162,16 @@ public class MenuTests : GameTest
         Restart();
         Play("tap Shop", "tap Hats");
         Assert.Equal(kept, ShownItemColours);
+    }
+
+    [Fact]
+    public void J6_ASmallFirstColourGroupJoinsTheNextGroupOfItsMesh()
+    {
+        Color red = new Color(1, 0, 0);
+        var mesh = new Mesh { colors = Enumerable.Repeat(red, 4).Concat(Enumerable.Repeat(Color.white, 16)).ToArray() };
+        var colors = new ItemColors(new[] { mesh });
+        Assert.Single(colors.defaultColorIndexes);
+        Assert.Equal(Enumerable.Range(0, 20), colors[0].Value.indexes.OrderBy(i => i));
     }
 
     [Fact]

@@ -161,6 +161,7 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
