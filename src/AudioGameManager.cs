@@ -4,7 +4,6 @@ public class AudioGameManager : Singleton<AudioGameManager>
 {
 	[Header("Birds sounds")]
 	[SerializeField] internal AudioClip hitSound;
-	[Header("Birds sounds")]
 	[SerializeField] internal AudioClip killSound;
 
 	AudioSource audioSource;

@@ -4,7 +4,6 @@ public class AudioUI_Manager : Singleton<AudioUI_Manager>
 {
 	[Header("Buttons")]
 	[SerializeField] private AudioClip buttonPressSound;
-	[Header("Buttons")]
 	[SerializeField] private AudioClip toggleClickSound;
 
 	private AudioSource audioSource;

@@ -14,17 +14,14 @@ public class BonucesDropper : Singleton<BonucesDropper>
 
     [Header("Prefabs")]
     [SerializeField] private Bonuce ammoBoxPrefab;
-    [Header("Prefabs")]
     [SerializeField] private Bonuce livePrefab;
 
     [Header("Properties")]
     [SerializeField] private float dropLivesAfter = 10;
-    [Header("Properties")]
     [SerializeField] private float dropAmmoAfter = 15;
 
     [Header("Movement")]
     [SerializeField] private float fallSpeed;
-    [Header("Movement")]
     [SerializeField] private float angularSpeed;
 
     private Bonuce ammoBox, live;

@@ -15,7 +15,6 @@ public class StatisticView : Singleton<StatisticView>
 
     [Header("Time")]
     [SerializeField] private Text minutes = null;
-    [Header("Time")]
     [SerializeField] private Text seconds = null;
 
     private void Start()

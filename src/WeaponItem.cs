@@ -19,21 +19,18 @@ public abstract class WeaponItem : AttachableItem
     [Header("Particles")]
     [SerializeField]
     protected ParticleSystem muzzleFlash;
-    [Header("Particles")]
     [SerializeField]
     protected ParticleSystem sleve;
 
     [Header("Audio")]
     [SerializeField]
     protected AudioClip shotSound;
-    [Header("Audio")]
     [SerializeField]
     protected AudioClip reloadSound;
 
     [Header("Weapon Info")]
     [SerializeField]
     internal float recoil;
-    [Header("Weapon Info")]
     [SerializeField]
     internal float fireRate;
     [SerializeField]
