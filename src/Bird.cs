@@ -33,7 +33,7 @@ public class Bird : MonoBehaviour {
 
 	protected float lastAngle;
 	protected float currentAngle;
-	protected float desiredAngle;
+	protected float anglePercent;
 	
 	protected float zyRotationdOffset;
 	
@@ -111,18 +111,18 @@ public class Bird : MonoBehaviour {
 	protected void HandleAmplitude()
     {
 		Vector3 currentRotation = transform.localEulerAngles;
-		// desiredAngle is 0..1 progress, not an angle. When it passes 1 the roll target flips
-		// sign, so the bird sways between +amplitude and -amplitude.
-		if(desiredAngle <= 1f)
+		// When anglePercent passes 1 the roll target flips sign, so the bird sways between
+		// +amplitude and -amplitude.
+		if(anglePercent <= 1f)
         {
-			currentAngle = Mathf.SmoothStep(lastAngle, amplitude, desiredAngle);
+			currentAngle = Mathf.SmoothStep(lastAngle, amplitude, anglePercent);
 			transform.localRotation = Quaternion.Euler(currentRotation.x, currentAngle / 2f + zyRotationdOffset, currentAngle);
-			desiredAngle += waveSpeed * Time.deltaTime;
+			anglePercent += waveSpeed * Time.deltaTime;
 		}
         else
         {
             lastAngle = currentAngle;
-            desiredAngle = 0f;
+            anglePercent = 0f;
             amplitude *= -1;
 		}
 
